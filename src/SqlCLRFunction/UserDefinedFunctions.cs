@@ -1,6 +1,7 @@
 using System;
 using System.Data.SqlClient;
 using System.Data.SqlTypes;
+using System.Text.RegularExpressions;
 using Microsoft.SqlServer.Server;
 
 public class UserDefinedFunctions
@@ -20,10 +21,10 @@ public class UserDefinedFunctions
             // Remove everything before the "@", then split so we are left with just the name
             int parameterIndex = SQL.IndexOf("@");
             String parameterName = SQL.Replace(SQL.Substring(0, parameterIndex), "");
-            String[] parameterSegments = parameterName.Split(' ');
+            String[] parameterSegments = Regex.Split(parameterName, @"[^@#$\w]");
             parameterName = parameterSegments[0];
 
-            if (parameterValue.GetType().ToString().ToLower().IndexOf("sqlstring") > -1)
+            if (parameterValue is String || parameterValue.GetType().ToString().ToLower().IndexOf("sqlstring") > -1)
                 SQL = SQL.Replace(parameterName, "'" + parameterValue.ToString().Replace("'", "''") + "'");
             else
                 SQL = SQL.Replace(parameterName, parameterValue.ToString());
@@ -35,8 +36,8 @@ public class UserDefinedFunctions
     private static String ModifySQL(String SQL)
     {
         SQL = SQL.ToUpper();
-        SQL = SQL.Replace("SELECT ", "SELECT ', ' + ") + " FOR XML PATH('')";
-        SQL = "SELECT STUFF((" + SQL + "), 1, 2, '')";
+        SQL = Regex.Replace(SQL, @"(?<!\(\s*)SELECT ", "SELECT ', ' + ") + " FOR XML PATH(''), TYPE";
+        SQL = "SELECT STUFF((" + SQL + ").value('.', 'NVARCHAR(MAX)'), 1, 2, '')";
         return SQL;
     }
 
